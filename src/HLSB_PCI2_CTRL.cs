@@ -214,6 +214,18 @@ public class HLSB_PCI2_CTRL : HLSB_TMP_CTRL
         return result;
     }
 
+    public override unsafe int get_int_sts(ushort* rslt_data, ushort* counter_data)
+    {
+        int result = Module1.PCI2_HlsGetInt0Counter(dev_hndl_pci2, (int)chip_no, (byte*)counter_data);
+        // The status of this chip is fetched only when its counter has moved since the last fetch.
+        if (api_counter != (int)(*counter_data))
+        {
+            result = Module1.PCI2_HlsGetInt0StatusInfo(dev_hndl_pci2, (int)chip_no, (byte*)rslt_data);
+            api_counter = *counter_data;
+        }
+        return result;
+    }
+
     public override unsafe int wr_word(uint wr_adr, ushort val_in)
     {
         int result;
@@ -270,6 +282,17 @@ public class HLSB_PCI2_CTRL : HLSB_TMP_CTRL
         result = Module1.PCI2_HlsWriteWord(dev_hndl_pci2, base_offset + 1416u, int_mask);
         api_counter1 = 0u;
         tmp_int1_val = (ushort)(prev_val & (tmp_int1_val ^ int_mask));
+        return result;
+    }
+
+    public override unsafe int get_int1_sts(ushort* rslt_data, ushort* counter_data)
+    {
+        int result = Module1.PCI2_HlsGetInt1Counter(dev_hndl_pci2, (int)chip_no, (byte*)counter_data);
+        if (api_counter1 != (int)(*counter_data))
+        {
+            result = Module1.PCI2_HlsGetInt1StatusInfo(dev_hndl_pci2, (int)chip_no, (byte*)rslt_data);
+            api_counter1 = *counter_data;
+        }
         return result;
     }
 

@@ -209,6 +209,18 @@ public class HLSB_PCI_CTRL : HLSB_TMP_CTRL
         return num2;
     }
 
+    public override unsafe int get_int_sts(ushort* rslt_data, ushort* counter_data)
+    {
+        int result = Module1.PCI_HlsGetInt0Counter(dev_hndl, (byte*)counter_data);
+        // The status is fetched only when the counter has moved since the last fetch.
+        if (api_counter != (int)(*counter_data))
+        {
+            result = Module1.PCI_HlsGetInt0StatusInfo(dev_hndl, (byte*)rslt_data);
+            api_counter = *counter_data;
+        }
+        return result;
+    }
+
     public override unsafe int wr_word(uint wr_adr, ushort val_in)
     {
         int result = Module1.PCI_HlsWriteWord(dev_hndl, wr_adr, val_in);
@@ -247,6 +259,17 @@ public class HLSB_PCI_CTRL : HLSB_TMP_CTRL
         // register 1416.
         tmp_int1_val = (ushort)(num & ((uint)tmp_int1_val ^ int_mask));
         return num2;
+    }
+
+    public override unsafe int get_int1_sts(ushort* rslt_data, ushort* counter_data)
+    {
+        int result = Module1.PCI_HlsGetInt1Counter(dev_hndl, (byte*)counter_data);
+        if (api_counter1 != (int)(*counter_data))
+        {
+            result = Module1.PCI_HlsGetInt1StatusInfo(dev_hndl, (byte*)rslt_data);
+            api_counter1 = *counter_data;
+        }
+        return result;
     }
 
     private void cleanup()

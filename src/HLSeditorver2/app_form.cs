@@ -72,6 +72,16 @@ namespace HLSeditorver2
         private app_form.app_rfst_del app_rfst_del_ptr;
 
         public delegate void app_rfst_del();
+
+        public app_form(uint gui_lang, uint board_no)
+        {
+            this.InitializeComponent();
+            this.gui_lang = gui_lang;
+            this.board_no = board_no;
+            this.app_rfst_del_ptr = new app_form.app_rfst_del(this.app_rfst);
+            Module1.init_app(this, gui_lang);
+        }
+
         /// <summary>
         /// Disposing the components also exits the application, so closing this form ends the
         /// process.
@@ -164,7 +174,7 @@ namespace HLSeditorver2
             this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 118f));
             this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 118f));
             this.tableLayoutPanel2.ColumnStyles.Add(new ColumnStyle());
-            this.tableLayoutPanel2.Controls.Add(this.chip_but, 0, 0);
+            this.tableLayoutPanel2.Controls.Add(this.chip_but, 1, 0);
             this.tableLayoutPanel2.Controls.Add(this.panel1, 0, 0);
             this.tableLayoutPanel2.Controls.Add(this.ver_but, 4, 0);
             this.tableLayoutPanel2.Controls.Add(this.init_but, 3, 0);

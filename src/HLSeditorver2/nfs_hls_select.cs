@@ -86,6 +86,31 @@ public partial class nfs_hls_select : Form
         pci2_ctrl2.sel_chip(2);
         ram_ctrl = new HLSB_RAM_CTRL(gui_lang);
     }
+    /// <summary>
+    /// Asks each family's controller for its boards, in the type order of add_nfs_cunet_form, and
+    /// lists them, then TEST-MODE (type 5). List item i is entry i of the three arrays, so at most
+    /// 24 boards are listed. The sequence number is the board's place in its family's search.
+    /// </summary>
+    public unsafe void init_sel_form()
+    {
+        HLSB_TMP_CTRL[] ctrls = { usb_ctrl, nfs_ctrl, pci1_ctrl, pcie_ctrl, pci2_ctrl1, ram_ctrl };
+        byte* ids = stackalloc byte[24];
+        byte count;
+        board_cnt = 0;
+        for (byte type = 0; type < ctrls.Length; type++)
+        {
+            count = 0;
+            ctrls[type].board_chk(&count, ids);
+            for (byte seq = 0; seq < count && board_cnt < 24; seq++)
+            {
+                board_seq_list[board_cnt] = seq;
+                board_id_list[board_cnt] = ids[seq];
+                board_type_list[board_cnt] = type;
+                add_board_to_list(ids[seq].ToString(), type);
+                board_cnt++;
+            }
+        }
+    }
     public void add_board_to_list(string string_in, byte board_type)
     {
         string textToDisplay = null;
@@ -435,10 +460,12 @@ public partial class nfs_hls_select : Form
     }
     private void nfs_hls_select_FormClosing(object sender, FormClosingEventArgs e)
     {
-        // Closing the picker without opening a board quits the whole application.
+        // Closing the picker without opening a board quits the whole application. The process is
+        // ended here: Application.Exit would close this form again, and Main's Application.Run
+        // would go on with no window.
         if (has_been_closed == 0)
         {
-            Application.Exit();
+            Environment.Exit(0);
         }
     }
     /// <summary>

@@ -127,7 +127,9 @@ namespace HLSeditorver2
             this.dataGridView1.RowHeadersWidth = 51;
             this.dataGridView1.RowHeadersWidthSizeMode = DataGridViewRowHeadersWidthSizeMode.DisableResizing;
             this.dataGridView1.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Black;
-            this.dataGridView1.RowTemplate.Height = 17;
+            // Mono draws no text in a row lower than the font's line and some padding: 22 leaves room,
+            // and the window is tall enough for the 11 rows.
+            this.dataGridView1.RowTemplate.Height = 22;
             this.dataGridView1.Size = new Size(130, 201);
             this.dataGridView1.TabIndex = 2;
             this.dataGridView1.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.dataGridView1_CellBeginEdit);
@@ -186,9 +188,9 @@ namespace HLSeditorver2
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Location = new Point(8, 342);
             this.MaximizeBox = false;
-            this.MaximumSize = new Size(148, 248);
+            this.MaximumSize = new Size(148, 330);
             this.MinimizeBox = false;
-            this.MinimumSize = new Size(148, 248);
+            this.MinimumSize = new Size(148, 330);
             this.Name = "reg_form";
             this.StartPosition = FormStartPosition.Manual;
             this.Text = "=== Register ===";
@@ -300,6 +302,14 @@ namespace HLSeditorver2
         {
             if (e.ColumnIndex < 2)
                 dataGridView1.ClearSelection();
+        }
+
+        /// <summary>
+        /// Brings the help window forward on the tab of the register entered.
+        /// </summary>
+        private void dataGridView1_CellEnter(object sender, DataGridViewCellEventArgs e)
+        {
+            Module1.regHelpMap((uint)e.RowIndex, parent);
         }
 
         private void dataGridView1_CellLeave(object sender, DataGridViewCellEventArgs e)
