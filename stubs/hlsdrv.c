@@ -168,13 +168,13 @@ static int clear_int(void *h, int chip_no, int n, int what, unsigned short mask)
     return 1;
 }
 
-#define COMMON(P, FAM)                                                                             \
+#define COMMON(P, FAM) \
     int P##SearchBoard(unsigned char *count, unsigned char *ids) { return search(FAM, count, ids); } \
-    void *P##OpenHandle(int seq) { return open_board(FAM, seq); }                              \
-    int P##CloseHandle(void *h) { return close_board(h); }                                    \
+    void *P##OpenHandle(int seq) { return open_board(FAM, seq); } \
+    int P##CloseHandle(void *h) { return close_board(h); } \
     int P##ReadWord(void *h, unsigned addr, unsigned short *v) { return read_data(h, addr, 1, v); } \
     int P##WriteWord(void *h, unsigned addr, unsigned short v) { return write_word(h, addr, v); } \
-    unsigned P##GetVersion(void) { return STUB_VERSION; }                                     \
+    unsigned P##GetVersion(void) { return STUB_VERSION; } \
     unsigned P##GetLastError(void) { return last_error; }
 
 COMMON(Hls, USB)
@@ -184,9 +184,9 @@ COMMON(PCIE_Hls, PCIE)
 COMMON(PCI2_Hls, PCI2)
 
 /* The USB families: 16-bit block reads and the automatic transfer. */
-#define USB_CALLS(P)                                                                               \
-    int P##ReadData(void *h, unsigned short addr, unsigned short words, void *out)             \
-    { return read_data(h, addr, words, out); }                                                     \
+#define USB_CALLS(P) \
+    int P##ReadData(void *h, unsigned short addr, unsigned short words, void *out) \
+    { return read_data(h, addr, words, out); } \
     int P##StartAutoTrans(void *h, unsigned short mode) { return start_auto_trans(h, mode); }
 
 USB_CALLS(Hls)
@@ -199,10 +199,10 @@ int PCIE_HlsResetBoard(void *h) { return reset(h, 1); }
 int PCI2_HlsResetBoard(void *h, int chip) { return reset(h, chip); }
 
 /* Interrupt calls: PCI clears all status bits, PCIE the bits of a mask, PCI2 those of one chip. */
-#define INT_CALLS(P, N, CLEAR_ARGS, MASK)                                                          \
+#define INT_CALLS(P, N, CLEAR_ARGS, MASK) \
     int P##GetInt##N##Counter(void *h, unsigned char *out) { return get_int(h, 1, N, 0, out); } \
     int P##GetInt##N##StatusInfo(void *h, unsigned char *out) { return get_int(h, 1, N, 1, out); } \
-    int P##ClearInt##N##Counter(void *h) { return clear_int(h, 1, N, 0, 0); }                 \
+    int P##ClearInt##N##Counter(void *h) { return clear_int(h, 1, N, 0, 0); } \
     int P##ClearInt##N##StatusInfo CLEAR_ARGS { return clear_int(h, 1, N, 1, MASK); }
 
 INT_CALLS(PCI_Hls, 0, (void *h), 0xFFFF)
@@ -210,11 +210,11 @@ INT_CALLS(PCI_Hls, 1, (void *h), 0xFFFF)
 INT_CALLS(PCIE_Hls, 0, (void *h, unsigned char mask), mask)
 INT_CALLS(PCIE_Hls, 1, (void *h, unsigned char mask), mask)
 
-#define PCI2_INT_CALLS(N)                                                                          \
-    int PCI2_HlsGetInt##N##Counter(void *h, int chip, unsigned char *out)                      \
-    { return get_int(h, chip, N, 0, out); }                                                        \
-    int PCI2_HlsGetInt##N##StatusInfo(void *h, int chip, unsigned char *out)                   \
-    { return get_int(h, chip, N, 1, out); }                                                        \
+#define PCI2_INT_CALLS(N) \
+    int PCI2_HlsGetInt##N##Counter(void *h, int chip, unsigned char *out) \
+    { return get_int(h, chip, N, 0, out); } \
+    int PCI2_HlsGetInt##N##StatusInfo(void *h, int chip, unsigned char *out) \
+    { return get_int(h, chip, N, 1, out); } \
     int PCI2_HlsClearInt##N##Counter(void *h, int chip) { return clear_int(h, chip, N, 0, 0); } \
     int PCI2_HlsClearInt##N##StatusInfo(void *h, int chip) { return clear_int(h, chip, N, 1, 0xFFFF); }
 
