@@ -306,10 +306,13 @@ internal partial class Module1
         }
 
         // Register rows 0-10 are 580h-594h. INT0R (row 3) and INT1R (row 4) show what the
-        // interrupt reads give.
+        // interrupt reads give, so they are not read here.
         for (ushort row = 0; row < 11; row++)
         {
-            globalsVal.sel_ctrl.get_reg_sts(1408u + row * 2u, &regs[row]);
+            if (row != 3 && row != 4)
+            {
+                globalsVal.sel_ctrl.get_reg_sts(1408u + row * 2u, &regs[row]);
+            }
         }
         regs[3] = tmp_int0_data;
         globalsVal.sel_ctrl.get_int_sts(&regs[3], &counter);
