@@ -83,8 +83,8 @@ namespace HLSeditorver2
         }
 
         /// <summary>
-        /// Disposing the components also exits the application, so closing this form ends the
-        /// process.
+        /// Disposing the components also stops the refresh worker and exits the application, so
+        /// closing this form ends the process.
         /// </summary>
         private void DisposeComponents()
         {
@@ -96,6 +96,7 @@ namespace HLSeditorver2
                     container.Dispose();
                 }
             }
+            this.backgroundWorker1.CancelAsync();
             global::System.Windows.Forms.Application.Exit();
         }
 
@@ -361,6 +362,7 @@ namespace HLSeditorver2
             this.rst_but.Text = "Reset";
             this.rst_but.UseVisualStyleBackColor = true;
             this.rst_but.Click += this.rst_but_Click;
+            this.backgroundWorker1.WorkerSupportsCancellation = true;
             this.backgroundWorker1.DoWork += this.backgroundWorker1_DoWork;
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.AutoScaleMode = AutoScaleMode.Font;
