@@ -80,7 +80,8 @@ public class MainWindowTests
         foreach (Form area in new[] { main.ctrlform, main.doform, main.diform, main.drcform })
         {
             uint adr = ((ctrl_form)area).adr_base + 0x14;
-            Ui.Type(Grid(area), 1, 3, "12ab");
+            // The cell takes four digits, so the fifth is refused.
+            Ui.Type(Grid(area), 1, 3, "12abc");
             Assert.Equal(0x12AB, ControllerTests.Read(board, adr));
 
             Ui.Type(Grid(area), 1, 3, "zz");

@@ -16,7 +16,8 @@ public class RegisterAndCommandTests
         DataGridView regs = ((reg_form)main.regform).dataGridView1;
 
         Ui.Type(regs, 7, 2, "512");
-        Ui.Type(regs, 4, 2, "0003");
+        // The Val cell takes four digits, so the fifth is refused.
+        Ui.Type(regs, 4, 2, "00039");
         Ui.Type(regs, 1, 2, "zz");
         Module1.updateData(main);
 

@@ -53,7 +53,9 @@ internal static class Ui
     {
         grid.CurrentCell = grid.Rows[row].Cells[column];
         grid.BeginEdit(true);
-        grid.EditingControl.Text = text;
+        // The text box takes no key past its MaxLength, as when a user types.
+        var box = (TextBox)grid.EditingControl;
+        box.Text = text.Substring(0, System.Math.Min(text.Length, box.MaxLength));
         grid.EndEdit();
     }
 

@@ -53,7 +53,8 @@ namespace HLSeditorver2
             {
                 DataGridViewTextBoxColumn col = new DataGridViewTextBoxColumn();
                 col.HeaderText = (column == 0 ? "Adr." : "+" + ((column - 1) * 2).ToString("X"));
-                col.MaxInputLength = 4;
+                // Set on the cell template: Mono's column setter does not pass it on to the cells.
+                ((DataGridViewTextBoxCell)col.CellTemplate).MaxInputLength = 4;
                 col.ReadOnly = (column == 0);
                 col.SortMode = DataGridViewColumnSortMode.NotSortable;
                 col.Width = 44;

@@ -172,6 +172,8 @@ namespace HLSeditorver2
             this.VAL.DataPropertyName = "Val";
             this.VAL.HeaderText = "Val";
             this.VAL.MaxInputLength = 4;
+            // Mono's column setter does not pass the limit on to the cell template, so set it there.
+            ((DataGridViewTextBoxCell)this.VAL.CellTemplate).MaxInputLength = 4;
             this.VAL.MinimumWidth = 6;
             this.VAL.Name = "VAL";
             this.VAL.Resizable = DataGridViewTriState.False;
