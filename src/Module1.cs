@@ -381,12 +381,14 @@ internal partial class Module1
                 sel_form2 = null;
                 sel_form2 = new HLSeditorver2.sel_form("HLSeditor", "アクセス許可されていません。", "はい", "いいえ", 1);
                 sel_form2.ShowDialog();
+                sel_form2.Dispose();
             }
             else
             {
                 sel_form = null;
                 sel_form = new HLSeditorver2.sel_form("HLSeditor", "Access not permitted.", "YES", "NO", 1);
                 sel_form.ShowDialog();
+                sel_form.Dispose();
             }
         }
         else

@@ -57,6 +57,58 @@ public class MainWindowTests
         Assert.Equal(Color.Black, Grid(main.doform).Rows[0].Cells[7].Style.ForeColor);
     }
 
+    /// <summary>
+    /// A board whose every read fails. It counts the reads at 600h, where only the window under
+    /// test reads: the windows that other tests left open refresh from the same board.
+    /// </summary>
+    private class FailingBoard : HLSB_RAM_CTRL
+    {
+        internal int reads;
+
+        public FailingBoard() : base(0)
+        {
+        }
+
+        public override unsafe int rd_data(ushort rd_adr, ushort rd_len, void* val_in)
+        {
+            if (rd_adr == 0x600)
+            {
+                reads++;
+            }
+            throw new System.InvalidOperationException();
+        }
+    }
+
+    [Fact]
+    public void A_failing_refresh_is_tried_again_only_after_100_ms()
+    {
+        app_form main = Ui.Main(new HLSB_RAM_CTRL(0));
+        var board = new FailingBoard();
+        globalsVal.sel_ctrl = board;
+        ((ctrl_form)main.ctrlform).adr_base = 0x600;
+
+        // Showing the window starts its refresh worker. It can start late, while the workers of
+        // the windows that other tests left open hold the thread pool.
+        main.Show();
+        Pump(() => board.reads == 0);
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        Pump(() => clock.ElapsedMilliseconds < 1000);
+        main.backgroundWorker1.CancelAsync();
+        Pump(() => main.backgroundWorker1.IsBusy);
+        main.Hide();
+
+        // About ten refreshes in the second, as when they succeed.
+        Assert.InRange(board.reads, 5, 15);
+    }
+
+    private static void Pump(System.Func<bool> more)
+    {
+        while (more())
+        {
+            Application.DoEvents();
+        }
+    }
+
     [Fact]
     public void The_interrupt_rows_keep_their_value_while_the_counter_stands()
     {

@@ -401,6 +401,7 @@ namespace HLSeditorver2
                 sel_form.ShowDialog();
                 result_ptr_ptr = sel_form.result_ptr_ptr;
             }
+            sel_form.Dispose();
             // Only a result of 1 resets the board. Any other dialog result leaves the board and
             // form untouched.
             if (result_ptr_ptr == 1)
@@ -428,6 +429,7 @@ namespace HLSeditorver2
                 sel_form.ShowDialog();
                 result_ptr_ptr = sel_form.result_ptr_ptr;
             }
+            sel_form.Dispose();
             if (result_ptr_ptr == 1)
             {
                 int num = Module1.init_reg();
@@ -446,6 +448,7 @@ namespace HLSeditorver2
             {
                 this.fm_ver = new version_form(this.gui_lang);
                 this.fm_ver.ShowDialog();
+                this.fm_ver.Dispose();
             }
             else if (this.fm_ver.Visible)
             {
@@ -455,14 +458,15 @@ namespace HLSeditorver2
             {
                 this.fm_ver = new version_form(this.gui_lang);
                 this.fm_ver.ShowDialog();
+                this.fm_ver.Dispose();
             }
         }
 
         /// <summary>
         /// Runs on the worker thread until cancellation is requested. Each pass runs the refresh on
         /// the UI thread and then sleeps 100 ms, which gives about ten refreshes a second. An
-        /// exception on any pass is swallowed and the loop carries on. The attribute lets
-        /// corrupted-state exceptions reach that catch as well.
+        /// exception on any pass is swallowed and the loop carries on after the same sleep. The
+        /// attribute lets corrupted-state exceptions reach that catch as well.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
@@ -479,11 +483,11 @@ namespace HLSeditorver2
                     // Invoke blocks until the UI thread has run the delegate, so one refresh never
                     // overlaps the next.
                     this.Invoke(this.app_rfst_del_ptr, new object[0]);
-                    System.Threading.Thread.Sleep(100);
                    }
                    catch
                    {
                    }
+                   System.Threading.Thread.Sleep(100);
             }
         }
 

@@ -68,7 +68,7 @@ public partial class nfs_hls_select : Form
         japan_button.Checked = true;
         english_button.Checked = false;
         gui_lang = 0u;
-        // The controllers are built once, with the gui_lang value current here, which is 0.
+        // The controllers are built here with gui_lang 0, and again whenever the language changes.
         init_all_ctrl();
         init_sel_form();
     }
@@ -445,11 +445,13 @@ public partial class nfs_hls_select : Form
     {
         set_japanese();
         gui_lang = 0u;
+        init_all_ctrl();
     }
     private void english_button_CheckedChanged(object sender, EventArgs e)
     {
         set_english();
         gui_lang = 1u;
+        init_all_ctrl();
     }
     private void board_sel_list_DoubleClick(object sender, EventArgs e)
     {
