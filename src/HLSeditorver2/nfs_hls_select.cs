@@ -471,13 +471,13 @@ public partial class nfs_hls_select : Form
         }
     }
     /// <summary>
-    /// A_0 true means explicit disposal. base.Dispose runs in the finally block even if
-    /// release_resources throws.
+    /// disposing is true for an explicit Dispose call. base.Dispose runs in the finally block even
+    /// if release_resources throws.
     /// </summary>
     [HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             try
             {
