@@ -83,7 +83,7 @@ public class DialogTests
         Ui.Answer<sel_form>(button, shown => second = shown.Controls["no_but"].Visible);
         dialog.ShowDialog();
 
-        Assert.Equal(result, dialog.result_ptr_ptr);
+        Assert.Equal(result, dialog.result);
         Assert.Equal(mode == 0, second);
     }
 }

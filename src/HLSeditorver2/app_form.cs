@@ -388,23 +388,23 @@ namespace HLSeditorver2
         {
             sel_form sel_form = null;
             sel_form = null;
-            int result_ptr_ptr;
+            int result;
             if (this.gui_lang == 0u)
             {
                 sel_form = new sel_form("HLSeditor", "ボードをリセットしましょうか？\n(ハードウェアリセット) ", "はい", "いいえ", 0);
                 sel_form.ShowDialog();
-                result_ptr_ptr = sel_form.result_ptr_ptr;
+                result = sel_form.result;
             }
             else
             {
                 sel_form = new sel_form("HLSeditor", "Do you reset the board?\n(Hardware reset) ", "YES", "NO", 0);
                 sel_form.ShowDialog();
-                result_ptr_ptr = sel_form.result_ptr_ptr;
+                result = sel_form.result;
             }
             sel_form.Dispose();
             // Only a result of 1 resets the board. Any other dialog result leaves the board and
             // form untouched.
-            if (result_ptr_ptr == 1)
+            if (result == 1)
             {
                 int num = Module1.resetBoard();
                 Module1.updateInt(this);
@@ -416,21 +416,21 @@ namespace HLSeditorver2
         {
             sel_form sel_form = null;
             sel_form = null;
-            int result_ptr_ptr;
+            int result;
             if (this.gui_lang == 0u)
             {
                 sel_form = new sel_form("HLSeditor", "MKY36のレジスタを初期化しますか？\n(現在稼動中である場合は、ネットワークが停止します。) ", "はい", "いいえ", 0);
                 sel_form.ShowDialog();
-                result_ptr_ptr = sel_form.result_ptr_ptr;
+                result = sel_form.result;
             }
             else
             {
                 sel_form = new sel_form("HLSeditor", "Do you want to initialize register?\n(In case running, network are stopped) ", "YES", "NO", 0);
                 sel_form.ShowDialog();
-                result_ptr_ptr = sel_form.result_ptr_ptr;
+                result = sel_form.result;
             }
             sel_form.Dispose();
-            if (result_ptr_ptr == 1)
+            if (result == 1)
             {
                 int num = Module1.init_reg();
                 this.resetForm();

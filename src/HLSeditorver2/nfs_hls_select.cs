@@ -197,7 +197,7 @@ public partial class nfs_hls_select : Form
         {
             res = new sel_form("HLSeditor", "Do you initialize the application?\n(Initializes MKY36 registers and memories) ", "YES", "NO", 0);
             res.ShowDialog();
-            if (res.result_ptr_ptr == 1)
+            if (res.result == 1)
             {
                 // Only on YES (result 1). The reset comes first so init_reg writes to a freshly
                 // reset board.
@@ -209,7 +209,7 @@ public partial class nfs_hls_select : Form
         {
             res = new sel_form("HLSeditor", "アプリケーションの初期化を行いますか？\n(MKY36のレジスタとメモリを初期化します。) ", "はい", "いいえ", 0);
             res.ShowDialog();
-            if (res.result_ptr_ptr == 1)
+            if (res.result == 1)
             {
                 globalsVal.sel_ctrl.rst_board();
                 globalsVal.sel_ctrl.init_reg();
@@ -224,7 +224,7 @@ public partial class nfs_hls_select : Form
         {
             // One of the branches above always assigns res. Chip 2 gets init_reg only when the
             // user chose YES.
-            if (res.result_ptr_ptr == 1)
+            if (res.result == 1)
             {
                 globalsVal.sel_ctrl2.init_reg();
             }

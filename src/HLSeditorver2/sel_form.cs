@@ -5,12 +5,12 @@ using System.Windows.Forms;
 namespace HLSeditorver2
 {
     /// <summary>
-    /// The modal question or notice. result_ptr_ptr is 1 when the first button closes it, and 0
+    /// The modal question or notice. result is 1 when the first button closes it, and 0
     /// otherwise. Mode 0 asks with both buttons; mode 1 tells, with the first button only.
     /// </summary>
     public class sel_form : Form
     {
-        public int result_ptr_ptr;
+        public int result;
 
         private Label msg_label;
 
@@ -26,7 +26,7 @@ namespace HLSeditorver2
             this.yes_but.Text = yes;
             this.no_but.Text = no;
             this.no_but.Visible = (mode == 0);
-            this.result_ptr_ptr = 0;
+            this.result = 0;
         }
 
         private void InitializeComponent()
@@ -62,13 +62,13 @@ namespace HLSeditorver2
 
         private void yes_but_Click(object sender, EventArgs e)
         {
-            this.result_ptr_ptr = 1;
+            this.result = 1;
             this.Close();
         }
 
         private void no_but_Click(object sender, EventArgs e)
         {
-            this.result_ptr_ptr = 0;
+            this.result = 0;
             this.Close();
         }
     }
