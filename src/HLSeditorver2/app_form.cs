@@ -90,11 +90,7 @@ namespace HLSeditorver2
         {
             if (components != null)
             {
-                global::System.ComponentModel.IContainer container = components;
-                if (container != null)
-                {
-                    container.Dispose();
-                }
+                components.Dispose();
             }
             this.backgroundWorker1.CancelAsync();
             global::System.Windows.Forms.Application.Exit();
@@ -110,25 +106,23 @@ namespace HLSeditorver2
             if (this.chip_no == 1u)
             {
                 this.chip_no_lab.Text = "1";
-                Color backColor = Color.FromArgb(192, 255, 255);
-                this.panel1.BackColor = backColor;
+                this.panel1.BackColor = Color.FromArgb(192, 255, 255);
                 this.chip_but.Visible = true;
                 this.chip_dis_lab.Visible = true;
                 this.chip_no_lab.Visible = true;
                 // sel_ctrl must point at the chosen channel before updateData runs, so the refresh
                 // reads that channel.
-                HLSeditorver2.globalsVal.sel_ctrl = HLSeditorver2.globalsVal.sel_ctrl1;
+                globalsVal.sel_ctrl = globalsVal.sel_ctrl1;
                 Module1.updateData(this);
             }
             else
             {
                 this.chip_no_lab.Text = "2";
-                Color backColor2 = Color.FromArgb(255, 192, 192);
-                this.panel1.BackColor = backColor2;
+                this.panel1.BackColor = Color.FromArgb(255, 192, 192);
                 this.chip_but.Visible = true;
                 this.chip_dis_lab.Visible = true;
                 this.chip_no_lab.Visible = true;
-                HLSeditorver2.globalsVal.sel_ctrl = HLSeditorver2.globalsVal.sel_ctrl2;
+                globalsVal.sel_ctrl = globalsVal.sel_ctrl2;
                 Module1.updateData(this);
             }
         }
@@ -386,8 +380,7 @@ namespace HLSeditorver2
 
         private void rst_but_Click(object sender, EventArgs e)
         {
-            sel_form sel_form = null;
-            sel_form = null;
+            sel_form sel_form;
             int result;
             if (this.gui_lang == 0u)
             {
@@ -406,7 +399,7 @@ namespace HLSeditorver2
             // form untouched.
             if (result == 1)
             {
-                int num = Module1.resetBoard();
+                Module1.resetBoard();
                 Module1.updateInt(this);
                 this.resetForm();
             }
@@ -414,8 +407,7 @@ namespace HLSeditorver2
 
         private void init_but_Click(object sender, EventArgs e)
         {
-            sel_form sel_form = null;
-            sel_form = null;
+            sel_form sel_form;
             int result;
             if (this.gui_lang == 0u)
             {
@@ -432,7 +424,7 @@ namespace HLSeditorver2
             sel_form.Dispose();
             if (result == 1)
             {
-                int num = Module1.init_reg();
+                Module1.init_reg();
                 this.resetForm();
                 Module1.updateInt(this);
             }
@@ -473,21 +465,21 @@ namespace HLSeditorver2
         {
             while (true)
             {
-                   try
-                   {
-                       if (this.backgroundWorker1.CancellationPending)
-                       {
-                           e.Cancel = true;
-                           break;
-                       }
+                try
+                {
+                    if (this.backgroundWorker1.CancellationPending)
+                    {
+                        e.Cancel = true;
+                        break;
+                    }
                     // Invoke blocks until the UI thread has run the delegate, so one refresh never
                     // overlaps the next.
                     this.Invoke(this.app_rfst_del_ptr, new object[0]);
-                   }
-                   catch
-                   {
-                   }
-                   System.Threading.Thread.Sleep(100);
+                }
+                catch
+                {
+                }
+                System.Threading.Thread.Sleep(100);
             }
         }
 
