@@ -363,29 +363,26 @@ internal partial class Module1
     internal static int writeMKYData(UInt16 addr_in, UInt16 data_in)
     {
         int ret;
-        HLSeditorver2.sel_form sel_form = null;
+        HLSeditorver2.sel_form sel_form;
 
         HLSeditorver2.sel_form sel_form2;
-        sel_form2 = null;
         ret = 0;
 
         // Writes are refused only while the link is running (hls_status 1, set by setConSts) and
         // the word address lies strictly between 256 and 1280, i.e. 101h-4FFh. Addresses 100h and
         // 500h still go through. A refused write shows a dialog and returns 0 without touching the
         // board.
-        if (hls_status == 1 && (int)addr_in > 256 && (int)addr_in < 1280)
+        if (hls_status == 1 && addr_in > 256 && addr_in < 1280)
         {
             // gui_lang 0 selects the Japanese message, and any other value gets English.
             if (gui_lang == 0U)
             {
-                sel_form2 = null;
                 sel_form2 = new HLSeditorver2.sel_form("HLSeditor", "アクセス許可されていません。", "はい", "いいえ", 1);
                 sel_form2.ShowDialog();
                 sel_form2.Dispose();
             }
             else
             {
-                sel_form = null;
                 sel_form = new HLSeditorver2.sel_form("HLSeditor", "Access not permitted.", "YES", "NO", 1);
                 sel_form.ShowDialog();
                 sel_form.Dispose();
@@ -401,13 +398,11 @@ internal partial class Module1
 
     internal static int init_reg()
     {
-        int result;
         int num = globalsVal.sel_ctrl.init_reg();
         // Both saved interrupt values are set to 511 (1FFh) after every register initialisation.
         tmp_int0_data = 511;
         tmp_int1_data = 511;
-        result = num;
-        return result;
+        return num;
     }
 
     internal static int resetBoard()
@@ -417,8 +412,7 @@ internal partial class Module1
         int retVal = globalsVal.sel_ctrl.rst_board();
         retVal = globalsVal.sel_ctrl.set_int_sts(255);
         retVal = globalsVal.sel_ctrl.set_int1_sts(255);
-        int result = retVal;
-        return result;
+        return retVal;
     }
 
 
@@ -427,8 +421,7 @@ internal partial class Module1
     /// </summary>
     internal static void initApp()
     {
-        HLSeditorver2.nfs_hls_select nfs_hls_select = null;
-        nfs_hls_select = new HLSeditorver2.nfs_hls_select();
+        HLSeditorver2.nfs_hls_select nfs_hls_select = new HLSeditorver2.nfs_hls_select();
         nfs_hls_select.ShowDialog();
     }
 
@@ -442,8 +435,6 @@ internal partial class Module1
         uint adr1;
         int rowVal;
         int columnVal;
-        Color edCol;
-        Color drCol;
         // This turns a slot number into a byte offset, wrapped into the 128-byte window. final_sa
         // 5 gives 10, so SA 0-5 turn blue. final_sa 70 gives 140 % 128 = 12, so SA 0-6 turn blue.
         uint finalAdr = (final_sa << 1) % 128;
@@ -457,14 +448,12 @@ internal partial class Module1
             // final_sa 0 means nothing is highlighted, not even slot 0.
             if (adr1 <= finalAdr && final_sa != 0U)
             {
-                edCol = Color.Blue;
-                dataGridView1.Rows[rowVal].Cells[columnVal].Style.ForeColor = edCol;
+                dataGridView1.Rows[rowVal].Cells[columnVal].Style.ForeColor = Color.Blue;
 
             }
             else
             {
-                drCol = Color.Black;
-                dataGridView1.Rows[rowVal].Cells[columnVal].Style.ForeColor = drCol;
+                dataGridView1.Rows[rowVal].Cells[columnVal].Style.ForeColor = Color.Black;
             }
         }
     }
@@ -477,27 +466,21 @@ internal partial class Module1
     internal static void setConSts(uint cell_dat, Form main_form)
     {
         HLSeditorver2.ctrl_form ctrl_form;
-        DataGridView dataGridView1 = null;
-        HLSeditorver2.app_form app_form = null;
+        DataGridView dataGridView1;
+        HLSeditorver2.app_form app_form = (HLSeditorver2.app_form)main_form;
 
-        ctrl_form = null;
-        app_form = (HLSeditorver2.app_form)main_form;
         if (cell_dat % 256U == 0U)
         {
             app_form.sts_label.Text = "STOP";
-            Color blackCol = Color.Black;
-            app_form.sts_label.BackColor = blackCol;
+            app_form.sts_label.BackColor = Color.Black;
             hls_status = 0;
         }
         else
         {
             app_form.sts_label.Text = "RUN";
-            Color greenCol = Color.Green;
-            app_form.sts_label.BackColor = greenCol;
+            app_form.sts_label.BackColor = Color.Green;
             hls_status = 1;
         }
-        dataGridView1 = null;
-        ctrl_form = null;
         ctrl_form = (HLSeditorver2.ctrl_form)app_form.ctrlform;
         dataGridView1 = ctrl_form.dataGridView_1;
         highLightData(cell_dat % 256U, dataGridView1);
@@ -556,28 +539,21 @@ internal partial class Module1
         // A non-zero fault count turns both the count and label3 red, and zero restores black.
         if ((lf & 7U) != 0U)
         {
-            Color redCol = Color.Red;
-            app_form2.lf_label.ForeColor = redCol;
-            Color redCol2 = Color.Red;
-            app_form2.label3.ForeColor = redCol2;
+            app_form2.lf_label.ForeColor = Color.Red;
+            app_form2.label3.ForeColor = Color.Red;
         }
         else
         {
-            Color blackCol = Color.Black;
-            app_form2.lf_label.ForeColor = blackCol;
-            Color blackCol2 = Color.Black;
-            app_form2.label3.ForeColor = blackCol2;
+            app_form2.lf_label.ForeColor = Color.Black;
+            app_form2.label3.ForeColor = Color.Black;
         }
     }
 
     internal static void regHelpMap(uint row_ndx, Form main_form)
     {
-        TabControl tabControl = null;
-        HLSeditorver2.app_form app_form = null;
+        TabControl tabControl;
+        HLSeditorver2.app_form app_form = (HLSeditorver2.app_form)main_form;
 
-        app_form = (HLSeditorver2.app_form)main_form;
-        tabControl = null;
-        HLSeditorver2.reg_form reg_form = (HLSeditorver2.reg_form)app_form.regform;
         // helpform is a help_form or a help_form_e, depending on the language chosen in init_app.
         // A failed cast to help_form falls through to help_form_e.
         try
@@ -782,12 +758,8 @@ internal partial class Module1
 
     internal static void updateInt(Form main_form)
     {
-        HLSeditorver2.reg_form reg_form = null;
-        HLSeditorver2.app_form app_form = null;
-
-        reg_form = null;
-        app_form = (HLSeditorver2.app_form)main_form;
-        reg_form = (HLSeditorver2.reg_form)app_form.regform;
+        HLSeditorver2.app_form app_form = (HLSeditorver2.app_form)main_form;
+        HLSeditorver2.reg_form reg_form = (HLSeditorver2.reg_form)app_form.regform;
 
         reg_form.setDataDataGrid(3, 0);
         reg_form.setDataDataGrid(4, 0);
@@ -808,10 +780,7 @@ internal partial class Module1
         {
             num = 0;
         }
-        int result;
-        int num2 = num;
-        result = num2;
-        return result;
+        return num;
     }
 
     internal static int is_english(uint gui_lang)
@@ -825,10 +794,7 @@ internal partial class Module1
         {
             num = 0;
         }
-        int result;
-        int num2 = num;
-        result = num2;
-        return result;
+        return num;
     }
 
     /// <summary>
@@ -837,11 +803,10 @@ internal partial class Module1
     [STAThread]
     internal static void Main(string[] args)
     {
-        HLSeditorver2.version_form version_form = null;
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
         // The version window is shown modally before board selection.
-        version_form = new HLSeditorver2.version_form(0U);
+        HLSeditorver2.version_form version_form = new HLSeditorver2.version_form(0U);
         version_form.ShowDialog();
 
         while (version_form.Visible)
