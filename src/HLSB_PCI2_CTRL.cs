@@ -131,11 +131,11 @@ public class HLSB_PCI2_CTRL : HLSB_TMP_CTRL
         return result;
     }
 
-    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_di)
+    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_do)
     {
         int result;
         ushort sa_addr = (ushort)(sa_to_read * 2u + 128u);
-        result = Module1.PCI2_HlsReadWord(dev_hndl_pci2, base_offset + sa_addr, sa_di);
+        result = Module1.PCI2_HlsReadWord(dev_hndl_pci2, base_offset + sa_addr, sa_do);
         return result;
     }
 
@@ -169,10 +169,10 @@ public class HLSB_PCI2_CTRL : HLSB_TMP_CTRL
         return result;
     }
 
-    public override unsafe int set_sat_do(byte sa_to_read, ushort sa_do)
+    public override unsafe int set_sat_do(byte sa_to_write, ushort sa_do)
     {
         int result;
-        ushort sa_addr = (ushort)(sa_to_read * 2u + 128u);
+        ushort sa_addr = (ushort)(sa_to_write * 2u + 128u);
         result = Module1.PCI2_HlsWriteWord(dev_hndl_pci2, base_offset + sa_addr, sa_do);
         return result;
     }

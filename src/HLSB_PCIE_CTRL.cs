@@ -139,11 +139,11 @@ public class HLSB_PCIE_CTRL : HLSB_TMP_CTRL
         return result;
     }
 
-    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_di)
+    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_do)
     {
         int result = 0;
         ushort addr_to_read = (ushort)(sa_to_read * 2 + 128);
-        result = Module1.PCIE_HlsReadWord(dev_hndl, addr_to_read, sa_di);
+        result = Module1.PCIE_HlsReadWord(dev_hndl, addr_to_read, sa_do);
         return result;
     }
 
@@ -175,11 +175,11 @@ public class HLSB_PCIE_CTRL : HLSB_TMP_CTRL
         return result;
     }
 
-    public override unsafe int set_sat_do(byte sa_to_read, ushort sa_do)
+    public override unsafe int set_sat_do(byte sa_to_write, ushort sa_do)
     {
         int result = 0;
-        ushort addr_to_read = (ushort)(sa_to_read * 2 + 128);
-        result = Module1.PCIE_HlsWriteWord(dev_hndl, addr_to_read, sa_do);
+        ushort addr_to_write = (ushort)(sa_to_write * 2 + 128);
+        result = Module1.PCIE_HlsWriteWord(dev_hndl, addr_to_write, sa_do);
         return result;
     }
 

@@ -103,9 +103,9 @@ public partial class HLSB_RAM_CTRL : HLSB_TMP_CTRL
         return get_reg_sts((uint)(sa_to_read * 2 + 256), sa_di);
     }
 
-    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_di)
+    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_do)
     {
-        return get_reg_sts((uint)(sa_to_read * 2 + 128), sa_di);
+        return get_reg_sts((uint)(sa_to_read * 2 + 128), sa_do);
     }
 
     public override unsafe int get_reg_sts(uint addr_to_read, ushort* rslt_data)
@@ -125,9 +125,9 @@ public partial class HLSB_RAM_CTRL : HLSB_TMP_CTRL
         return rd_data(0, 64, all_sa_ctrl);
     }
 
-    public override int set_sat_do(byte sa_to_read, ushort sa_do)
+    public override int set_sat_do(byte sa_to_write, ushort sa_do)
     {
-        return set_reg_sts((uint)(sa_to_read * 2 + 128), sa_do);
+        return set_reg_sts((uint)(sa_to_write * 2 + 128), sa_do);
     }
 
     public override int wr_word(uint wr_adr, ushort val_in)

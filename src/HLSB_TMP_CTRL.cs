@@ -28,7 +28,7 @@ public abstract class HLSB_TMP_CTRL : IDisposable
 
     public abstract unsafe int get_sat_di(byte sa_to_read, ushort* sa_di);
 
-    public abstract unsafe int get_sat_do(byte sa_to_read, ushort* sa_di);
+    public abstract unsafe int get_sat_do(byte sa_to_read, ushort* sa_do);
 
     public abstract unsafe int get_reg_sts(uint addr_to_read, ushort* rslt_data);
 
@@ -36,7 +36,7 @@ public abstract class HLSB_TMP_CTRL : IDisposable
 
     public abstract unsafe int get_all_sat_sts(void* all_sa_ctrl);
 
-    public abstract int set_sat_do(byte sa_to_read, ushort sa_do);
+    public abstract int set_sat_do(byte sa_to_write, ushort sa_do);
 
     public abstract int close_hndl();
 

@@ -93,9 +93,9 @@ public class HLSB_USB_CTRL : HLSB_TMP_CTRL
         return Module1.HlsReadWord(dev_hndl, (uint)(sa_to_read * 2 + 256), sa_di);
     }
 
-    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_di)
+    public override unsafe int get_sat_do(byte sa_to_read, ushort* sa_do)
     {
-        return Module1.HlsReadWord(dev_hndl, (uint)(sa_to_read * 2 + 128), sa_di);
+        return Module1.HlsReadWord(dev_hndl, (uint)(sa_to_read * 2 + 128), sa_do);
     }
 
     public override unsafe int get_reg_sts(uint addr_to_read, ushort* rslt_data)
@@ -116,9 +116,9 @@ public class HLSB_USB_CTRL : HLSB_TMP_CTRL
         return Module1.HlsReadData(dev_hndl, 0, 64, all_sa_ctrl);
     }
 
-    public override unsafe int set_sat_do(byte sa_to_read, ushort sa_do)
+    public override unsafe int set_sat_do(byte sa_to_write, ushort sa_do)
     {
-        return Module1.HlsWriteWord(dev_hndl, (uint)(sa_to_read * 2 + 128), sa_do);
+        return Module1.HlsWriteWord(dev_hndl, (uint)(sa_to_write * 2 + 128), sa_do);
     }
 
     public override unsafe int close_hndl()
