@@ -45,8 +45,8 @@ namespace HLSeditorver2
 
             // InitializeComponent already subscribed dataGridView1_CellEndEdit, so it runs first;
             // these two then run in this order, cellValSet before set_board_sts.
-            dataGridView1.CellEndEdit += this.CTRLdataGrid_CellValueChanged;
-            dataGridView1.CellEndEdit += this.RegdataGrid2_CellValueChanged;
+            dataGridView1.CellEndEdit += this.cellValSet_CellEndEdit;
+            dataGridView1.CellEndEdit += this.set_board_sts_CellEndEdit;
             dataGridView1.ClearSelection();
 
             dataGridView1.Cursor = new Cursor("aero_arrow_!.cur");
@@ -219,7 +219,7 @@ namespace HLSeditorver2
             this.dataGridView1.RowsDefaultCellStyle = colorScheme;
         }
 
-        private void RegdataGrid2_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        private void set_board_sts_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             Module1.set_board_sts(sender, e, parent);
         }
@@ -229,7 +229,7 @@ namespace HLSeditorver2
 
         }
 
-        private void CTRLdataGrid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        private void cellValSet_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             DataGridView dg_in;
             dg_in = (DataGridView)sender;
@@ -246,10 +246,9 @@ namespace HLSeditorver2
 
         public void setDataDataGrid(UInt16 index, UInt16 data_input)
         {
-            UInt16 data = data_input;
             // Four uppercase hex digits with zero padding, for example 0x13 becomes "0013". The
             // index must be 0 to 10.
-            dataGridView1.Rows[index].Cells[2].Value = data.ToString("X4");
+            dataGridView1.Rows[index].Cells[2].Value = data_input.ToString("X4");
         }
 
         private void dataGridView1_KeyPressEvent(object sender, KeyPressEventArgs e)
