@@ -4,7 +4,6 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using HLSeditorver2;
 
 public partial class nfs_hls_select : Form
 {
@@ -114,31 +113,29 @@ public partial class nfs_hls_select : Form
     public void add_board_to_list(string string_in, byte board_type)
     {
         string textToDisplay = null;
-        textToDisplay = null;
         // These type codes must match the switch in add_nfs_cunet_form. Any unlisted code is
         // labelled test mode and opens ram_ctrl.
         switch (board_type)
         {
-
-        case 0:
-            textToDisplay = "HLS-36USB ID" + string_in;
-            break;
-        case 1:
-            textToDisplay = "HLSB-36USB-NFS ID" + string_in;
-            break;
-        case 2:
-            textToDisplay = "HLSB-36PCI1 ID" + string_in;
-            break;
-        case 3:
-            textToDisplay = "HLSB-36PCIEXP ID" + string_in;
-            break;
-        case 4:
-            textToDisplay = "HLSB-36PCI2 ID" + string_in;
-            break;
-        default:
-            textToDisplay = "TEST-MODE ID" + string_in;
-            break;
-    }
+            case 0:
+                textToDisplay = "HLS-36USB ID" + string_in;
+                break;
+            case 1:
+                textToDisplay = "HLSB-36USB-NFS ID" + string_in;
+                break;
+            case 2:
+                textToDisplay = "HLSB-36PCI1 ID" + string_in;
+                break;
+            case 3:
+                textToDisplay = "HLSB-36PCIEXP ID" + string_in;
+                break;
+            case 4:
+                textToDisplay = "HLSB-36PCI2 ID" + string_in;
+                break;
+            default:
+                textToDisplay = "TEST-MODE ID" + string_in;
+                break;
+        }
         board_sel_list.Items.Add(textToDisplay);
     }
     public void add_nfs_cunet_form()
@@ -146,7 +143,7 @@ public partial class nfs_hls_select : Form
         sel_form res = null;
         uint sel_num = 0;
         uint basic_type;
-        app_form test_form = null;
+        app_form main_form = null;
         // With nothing selected, a button click or a double-click on empty space does nothing.
         if (board_sel_list.SelectedIndex == -1)
         {
@@ -162,37 +159,35 @@ public partial class nfs_hls_select : Form
         globalsVal.board_type = (byte)basic_type;
         switch (basic_type)
         {
-
-        case 0:
-            globalsVal.sel_ctrl = usb_ctrl;
-            break;
-        case 1:
-            globalsVal.sel_ctrl = nfs_ctrl;
-            break;
-        case 2:
-            globalsVal.sel_ctrl = pci1_ctrl;
-            break;
-        case 3:
-            globalsVal.sel_ctrl = pcie_ctrl;
-            break;
-        // Type 4 uses chip 1 as the primary controller. sel_ctrl2 relies on the handle opened
-        // through sel_ctrl, because HLSB_PCI2_CTRL keeps that handle in a static field.
-        case 4:
-            globalsVal.sel_ctrl = pci2_ctrl1;
-            globalsVal.sel_ctrl1 = pci2_ctrl1;
-            globalsVal.sel_ctrl2 = pci2_ctrl2;
-            break;
-        default:
-            globalsVal.sel_ctrl = ram_ctrl;
-            break;
-    }
+            case 0:
+                globalsVal.sel_ctrl = usb_ctrl;
+                break;
+            case 1:
+                globalsVal.sel_ctrl = nfs_ctrl;
+                break;
+            case 2:
+                globalsVal.sel_ctrl = pci1_ctrl;
+                break;
+            case 3:
+                globalsVal.sel_ctrl = pcie_ctrl;
+                break;
+            // Type 4 uses chip 1 as the primary controller. sel_ctrl2 relies on the handle opened
+            // through sel_ctrl, because HLSB_PCI2_CTRL keeps that handle in a static field.
+            case 4:
+                globalsVal.sel_ctrl = pci2_ctrl1;
+                globalsVal.sel_ctrl1 = pci2_ctrl1;
+                globalsVal.sel_ctrl2 = pci2_ctrl2;
+                break;
+            default:
+                globalsVal.sel_ctrl = ram_ctrl;
+                break;
+        }
         // Order matters here. init_hndl opens the board by the sequence number set here, and
         // close_hndl first drops any handle left from an earlier open.
         globalsVal.sel_ctrl.set_seq_id(board_seq);
         globalsVal.sel_ctrl.close_hndl();
         globalsVal.sel_ctrl.init_hndl();
         globalsVal.sel_ctrl.chk_envi();
-        res = null;
         if (gui_lang == 1)
         {
             res = new sel_form("HLSeditor", "Do you initialize the application?\n(Initializes MKY36 registers and memories) ", "YES", "NO", 0);
@@ -219,7 +214,7 @@ public partial class nfs_hls_select : Form
         // Set before Close so FormClosing and Dispose skip Application.Exit, which would also end
         // the new app_form.
         has_been_closed = 1;
-        test_form = new app_form(gui_lang, board_id);
+        main_form = new app_form(gui_lang, board_id);
         if (basic_type == 4)
         {
             // One of the branches above always assigns res. Chip 2 gets init_reg only when the
@@ -228,9 +223,9 @@ public partial class nfs_hls_select : Form
             {
                 globalsVal.sel_ctrl2.init_reg();
             }
-            test_form.set_chip(1);
+            main_form.set_chip(1);
         }
-        test_form.Show();
+        main_form.Show();
         has_been_closed = 1;
         Close();
     }
@@ -257,11 +252,7 @@ public partial class nfs_hls_select : Form
     {
         if (components != null)
         {
-            System.ComponentModel.IContainer container = components;
-            if (container != null)
-            {
-                container.Dispose();
-            }
+            components.Dispose();
         }
         // Ends the application only when no editor window was opened.
         if (has_been_closed == 0)
