@@ -141,18 +141,12 @@ public class HLSB_PCI2_CTRL : HLSB_TMP_CTRL
 
     public override unsafe int get_reg_sts(uint addr_to_read, ushort* rslt_data)
     {
-        int result;
-        int num = Module1.PCI2_HlsReadWord(dev_hndl_pci2, base_offset + addr_to_read, rslt_data);
-        result = num;
-        return result;
+        return Module1.PCI2_HlsReadWord(dev_hndl_pci2, base_offset + addr_to_read, rslt_data);
     }
 
     public override unsafe int set_reg_sts(uint addr_to_write, ushort set_data)
     {
-        int result;
-        int num = Module1.PCI2_HlsWriteWord(dev_hndl_pci2, base_offset + addr_to_write, set_data);
-        result = num;
-        return result;
+        return Module1.PCI2_HlsWriteWord(dev_hndl_pci2, base_offset + addr_to_write, set_data);
     }
 
     public override unsafe int get_all_sat_sts(void* all_sa_ctrl)
@@ -228,10 +222,7 @@ public class HLSB_PCI2_CTRL : HLSB_TMP_CTRL
 
     public override unsafe int wr_word(uint wr_adr, ushort val_in)
     {
-        int result;
-        int num = Module1.PCI2_HlsWriteWord(dev_hndl_pci2, base_offset + wr_adr, val_in);
-        result = num;
-        return result;
+        return Module1.PCI2_HlsWriteWord(dev_hndl_pci2, base_offset + wr_adr, val_in);
     }
 
     public override unsafe int rd_data(ushort rd_adr, ushort rd_len, void* val_in)

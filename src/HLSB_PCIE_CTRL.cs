@@ -193,7 +193,6 @@ public class HLSB_PCIE_CTRL : HLSB_TMP_CTRL
     public override int strt_net()
     {
         int result = 0;
-        result = 0;
         return result;
     }
 

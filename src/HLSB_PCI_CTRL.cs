@@ -185,7 +185,6 @@ public class HLSB_PCI_CTRL : HLSB_TMP_CTRL
     public override int strt_net()
     {
         int result = 0;
-        result = 0;
         return result;
     }
 
